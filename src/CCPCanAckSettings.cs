@@ -9,7 +9,7 @@ namespace torneTec.PlatformObjects
     /// <summary>Holds CAN acknowledge specific settings</summary>
     /// <threadsafety static="false" instance="false" />
     [ComVisible(true)]
-    public class CCPCanAckSettings : INotifyPropertyChanged
+    public class CCPCanAckSettings : INotifyPropertyChanged, IPmXCPCanAckSettings
     {
         private CCPPlatform platform;
         /// <summary>Creates a new instance holding acknowledge related settings</summary>

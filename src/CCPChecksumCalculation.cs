@@ -58,10 +58,10 @@ namespace torneTec.PlatformObjects
         public ConnectionState ConnectionState
         {
             // Any failure to read the platform state is reported as offline, so this getter never
-            // throws. Property-grid bindings keyed on csOffline use this value.
+            // throws. Property-grid bindings keyed on Disconnected use this value.
             get
             {
-                ConnectionState state = ConnectionState.csOffline;
+                ConnectionState state = ConnectionState.Disconnected;
                 try
                 {
                     state = platform.ConnectionState;
@@ -396,7 +396,7 @@ namespace torneTec.PlatformObjects
         [SortOrder(55)]
         [LocalizableDisplayName("XCP_PLATFORM_CS_USE_CHECKSUM_CALCULATION_DISPLAYNAME", "torneTec.PlatformObjects.XCP.Resources.XcpResource", "torneTec.PlatformBase")]
         [LocalizableDescription("XCP_PLATFORM_CS_USE_CHECKSUM_CALCULATION_DESCRIPTION", "torneTec.PlatformObjects.XCP.Resources.XcpResource", "torneTec.PlatformBase")]
-        [DependencyInvokeBindingAttribute("ConnectionState", ConnectionState.csOffline)]
+        [DependencyInvokeBindingAttribute("ConnectionState", ConnectionState.Disconnected)]
         [HelpID(50360380)]
         [DependencyMasterAttribute("55D10372-B3F9-4de5-BD58-1BA3CB835E84")]
         public bool UseChecksumCalculation
@@ -449,7 +449,7 @@ namespace torneTec.PlatformObjects
         [LocalizableDisplayName("CS_ALGORITHM_name", "torneTec.PlatformObjects.Properties.Resources", "torneTec.Platform.CCPDeviceExtension")]
         [LocalizableDescription("CS_ALGORITHM_descr", "torneTec.PlatformObjects.Properties.Resources", "torneTec.Platform.CCPDeviceExtension")]
         [HelpID(50360358)]
-        [DependencyInvokeBindingAttribute("ConnectionState", ConnectionState.csOffline)]
+        [DependencyInvokeBindingAttribute("ConnectionState", ConnectionState.Disconnected)]
         [DependencyBinding("55D10372-B3F9-4de5-BD58-1BA3CB835E84", true)]
         public CCPChecksumCalculationType Algorithm
         {
@@ -485,8 +485,8 @@ namespace torneTec.PlatformObjects
         [SortOrder(30)]
         [LocalizableDisplayName("CS_BLK_SIZ_name", "torneTec.PlatformObjects.Properties.Resources", "torneTec.Platform.CCPDeviceExtension")]
         [LocalizableDescription("CS_BLK_SIZ_descr", "torneTec.PlatformObjects.Properties.Resources", "torneTec.Platform.CCPDeviceExtension")]
-        [DependencyInvokeBindingAttribute("ConnectionState", ConnectionState.csOffline)]
-        [DisplayFormat(PropertyGrid.DisplayFormat.IntegerHex)]
+        [DependencyInvokeBindingAttribute("ConnectionState", ConnectionState.Disconnected)]
+        [DisplayFormat(DisplayFormat.IntegerHex)]
         [HelpID(50360359)]
         [DependencyBinding("55D10372-B3F9-4de5-BD58-1BA3CB835E84", true)]
         public int MaximumBlockSize
@@ -563,7 +563,7 @@ namespace torneTec.PlatformObjects
         [SortOrder(40)]
         [LocalizableDisplayName("CS_PATH_name", "torneTec.PlatformObjects.Properties.Resources", "torneTec.Platform.CCPDeviceExtension")]
         [LocalizableDescription("CS_PATH_descr", "torneTec.PlatformObjects.Properties.Resources", "torneTec.Platform.CCPDeviceExtension")]
-        [DependencyInvokeBindingAttribute("ConnectionState", ConnectionState.csOffline)]
+        [DependencyInvokeBindingAttribute("ConnectionState", ConnectionState.Disconnected)]
         [Editor(typeof(UITypeEditors.PathDialogUIEditor), typeof(UITypeEditor))]
         [HelpID(50360360)]
         [DependencyBinding("55D10372-B3F9-4de5-BD58-1BA3CB835E84", true)]

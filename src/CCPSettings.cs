@@ -27,7 +27,7 @@ namespace torneTec.PlatformObjects
         private CCPSeedAndKeySettings seedKey;
         private CCPMasterCANIdentifier masterCANID;
         private CCPSlaveCANIdentifier slaveCANID;
-        private XCPCanAckSettings canAck;
+        private CCPCanAckSettings canAck;
         /// <summary>
         /// Per-instance invoker; all COM members use it to decide whether to marshal.
         /// </summary>
@@ -279,7 +279,7 @@ namespace torneTec.PlatformObjects
             // so the owner-drawn cells repaint.
             masterCANID.PropertyChanged += MasterCANID_PropertyChanged;
             slaveCANID.PropertyChanged += SlaveCANID_PropertyChanged;
-            canAck = new XCPCanAckSettings(platform);
+            canAck = new CCPCanAckSettings(platform);
         }
 
         /// <summary>
@@ -626,7 +626,7 @@ namespace torneTec.PlatformObjects
         [LocalizableDisplayName("IDS_DISPLAY_NAME_CAN_ACK_SETTINGS", "torneTec.PlatformObjects.XCP.Resources.XcpResource", "torneTec.PlatformBase")]
         [LocalizableDescription("IDS_DESCRIPTION_CAN_ACK_SETTINGS", "torneTec.PlatformObjects.XCP.Resources.XcpResource", "torneTec.PlatformBase")]
         [HelpID(50360383)]
-        public XCPCanAckSettings CANAcknowledge
+        public CCPCanAckSettings CANAcknowledge
         {
             get
             {
