@@ -14,6 +14,9 @@ using torneTec.ControlDeskSequenceController.Interfaces;
 
 namespace torneTec.InterfaceDefinitions.PlatformManagement
 {
+    /// <summary>
+    /// The host subscribes to the connection events through this interface.
+    /// </summary>
     public interface IConnectionEvents
     {
         event EventHandler<EventArgs> PlatformConnected;
@@ -25,6 +28,9 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
         event EventHandler<EventArgs> PlatformUnplugged;
     }
 
+    /// <summary>
+    /// The host subscribes to the online calibration events through this interface.
+    /// </summary>
     public interface ICalibrationEvents
     {
         event EventHandler<EventArgs> PlatformOnlineCalibrationStarted;
@@ -36,6 +42,9 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
         event EventHandler<EventArgs> PlatformOnlineCalibrationStopped;
     }
 
+    /// <summary>
+    /// The host subscribes to the measurement events through this interface.
+    /// </summary>
     public interface IMeasurementEvents
     {
         event EventHandler<EventArgs> PlatformMeasurementDataLost;
@@ -51,6 +60,9 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
         event MeasurementEventHandler PlatformMeasurementDataLossDetected;
     }
 
+    /// <summary>
+    /// The platform manager notifies connection changes through this interface.
+    /// </summary>
     public interface IConnectionDeviceEvents
     {
         int OnPlatformConnected();
@@ -62,6 +74,9 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
         int OnPlatformUnplugged();
     }
 
+    /// <summary>
+    /// The platform manager notifies online calibration changes through this interface.
+    /// </summary>
     public interface ICalibrationDeviceEvents
     {
         int OnPlatformOnlineCalibrationStarted();
@@ -73,6 +88,9 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
         int OnPlatformOnlineCalibrationStopped();
     }
 
+    /// <summary>
+    /// The platform manager notifies measurement changes through this interface.
+    /// </summary>
     public interface IMeasurementDeviceEvents
     {
         int OnPlatformMeasurementDataLost();
@@ -318,8 +336,7 @@ namespace torneTec.Common.VariableFramework.RasterService.Provider.Ccp
     {
         public CcpRasterProvider(IVariableDescription variableDescription, IIfDataAccessFactory ifDataAccessFactory)
         {
-            var a2l = variableDescription.Container.FormatSpecificData.A2LData as A2LData;
-            Groups = new RasterGroups(a2l);
+            Groups = new RasterGroups((A2LData)variableDescription.Container.FormatSpecificData.A2LData);
         }
 
         public RasterGroups Groups { get; }
@@ -331,10 +348,11 @@ namespace torneTec.Common.VariableFramework.RasterService.Provider.Ccp
         {
             public RasterGroups(A2LData a2l)
             {
-                Names = a2l == null ? new List<string>() : a2l.EventChannels.ToList();
-                Messages = a2l == null ? new List<IRasterMessage>() : a2l.Messages.Cast<IRasterMessage>().ToList();
+                Names = a2l.EventChannels.ToList();
+                Messages = a2l.Messages.ToList();
             }
 
+            /// <summary>The group names, one per event channel.</summary>
             public List<string> Names { get; }
 
             public IEnumerable<IRasterMessage> Messages { get; }
@@ -402,6 +420,9 @@ namespace torneTec.ControlDesk.VariablesManagement.Interfaces
         IVarDescWrapperConverter VarDescWrapperConverter { get; }
     }
 
+    /// <summary>
+    /// The host calls this when a variable description is deleted.
+    /// </summary>
     public interface ISupportingCleanUpOnDeleteVariableDescription
     {
         void CleanUpOnDeleteVariableDescription(ICSCContextDeleteVariableDescription context);
