@@ -138,7 +138,7 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.CCP
             { (int)CcpDeviceProperties.MaxFileSize, new long[] { 1024 * 1024, 2047L * 1024 * 1024 } },
             { 536969913, new long[] { 0, int.MaxValue } },                               // page address
             { 536969914, new long[] { 0, 0xFF } },                                       // page address extension
-            { 536969915, new long[] { 0, 0xFF } },                                       // station address
+            { 536969915, new long[] { 0, 0xFFFF } },                                     // station address (16 bit)
         };
 
         private static readonly HashSet<int> pathIds = new HashSet<int>
@@ -229,13 +229,18 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.CCP
         }
 
         /// <summary>
-        /// Runs a device command; non-zero for a command the device does not know.
+        /// Runs a device command; non-zero for a command the device does not know and for one
+        /// sent while no connection to the ECU is open.
         /// </summary>
         public int ExecuteCommand(int commandId, ref object arg1, ref object arg2, ref object arg3, ref object arg4)
         {
             if (commandId != DataPageFreezingCommand)
             {
                 return unchecked((int)0x80004001);
+            }
+            if (!connected)
+            {
+                return unchecked((int)0x80004005);
             }
             ExecutedCommands.Add(commandId);
             return 0;
