@@ -1,6 +1,7 @@
+using System;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Windows.Forms;
+using System.Collections.Concurrent;
 using torneTec.ControlDesk.ReentrancyLib.Sync;
 using torneTec.PlatformManagement.Automation;
 using Xunit;
@@ -27,15 +28,14 @@ namespace CCPDeviceExtension.Tests
         public async Task OffThreadCallsRunOnTheStaThreadUnderTheToolAutomationLock()
         {
             PlatformFixture f = null;
-            SynchronizationContext context = null;
+            var context = new PumpContext();
             var created = new ManualResetEventSlim();
             var sta = new Thread(() =>
             {
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-                context = SynchronizationContext.Current;
+                SynchronizationContext.SetSynchronizationContext(context);
                 f = new PlatformFixture();
                 created.Set();
-                Application.Run();
+                context.Run();
             });
             sta.SetApartmentState(ApartmentState.STA);
             sta.IsBackground = true;
@@ -72,8 +72,53 @@ namespace CCPDeviceExtension.Tests
             }
             finally
             {
-                context.Post(state => Application.ExitThread(), null);
+                context.Complete();
                 Assert.True(sta.Join(5000));
+            }
+        }
+
+        /// <summary>
+        /// A synchronization context that runs what it is handed on the thread that calls Run.
+        /// </summary>
+        private sealed class PumpContext : SynchronizationContext
+        {
+            private readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                queue.Add(() => d(state));
+            }
+
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                using (var done = new ManualResetEventSlim())
+                {
+                    queue.Add(() =>
+                    {
+                        try
+                        {
+                            d(state);
+                        }
+                        finally
+                        {
+                            done.Set();
+                        }
+                    });
+                    done.Wait();
+                }
+            }
+
+            public void Run()
+            {
+                foreach (Action action in queue.GetConsumingEnumerable())
+                {
+                    action();
+                }
+            }
+
+            public void Complete()
+            {
+                queue.CompleteAdding();
             }
         }
 
