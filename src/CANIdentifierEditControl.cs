@@ -124,8 +124,9 @@ namespace torneTec.PlatformObjects
         protected override void OnKeyDown(KeyEventArgs e)
         {
             // Covers keys that reach this control instead of the text box. (char)KeyValue maps
-            // Keys.D0 to '0' and Keys.A to 'A', so appended text stays uppercase hex.
-            if ((e.KeyCode >= Keys.D0 && e.KeyCode <= Keys.D9 || e.KeyCode >= Keys.A && e.KeyCode <= Keys.F))
+            // Keys.D0 to '0' and Keys.A to 'A', so appended text stays uppercase hex. Appending
+            // stops at the text box's MaxLength, which programmatic text does not enforce.
+            if ((e.KeyCode >= Keys.D0 && e.KeyCode <= Keys.D9 || e.KeyCode >= Keys.A && e.KeyCode <= Keys.F) && this.valueBox.Text.Length < this.valueBox.MaxLength)
             {
                 e.Handled = true;
                 this.valueBox.Text = this.valueBox.Text + (char)e.KeyValue;
@@ -259,7 +260,8 @@ namespace torneTec.PlatformObjects
             // Reset on every key, so KeyPress suppresses only the character produced by this key.
             invalidCharEntered = false;
 
-            if (e.Alt)
+            // Shift with a digit key types punctuation, such as Shift+1 giving '!'.
+            if (e.Alt || e.Shift && e.KeyCode >= Keys.D0 && e.KeyCode <= Keys.D9)
             {
                 invalidCharEntered = true;
                 return;

@@ -552,7 +552,7 @@ namespace torneTec.PlatformObjects
                 // re-read the current device value.
                 if (PropertyChanged != null)
                 {
-                    PropertyChanged(this, new PropertyChangedEventArgs("BlockSize"));
+                    PropertyChanged(this, new PropertyChangedEventArgs("MaximumBlockSize"));
                 }
             }
         }

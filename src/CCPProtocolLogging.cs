@@ -465,11 +465,11 @@ namespace torneTec.PlatformObjects
                 // A path containing the default folder is stored on the device with that folder
                 // replaced by the placeholder variable. The getter turns it back, so reading after
                 // writing yields the same path.
-                if (value.ToLowerInvariant().Contains(LogFilePathConverter.DefaultPath.ToLowerInvariant()))
+                if (value != null && value.ToLowerInvariant().Contains(LogFilePathConverter.DefaultPath.ToLowerInvariant()))
                 {
                     devVal = value.Replace(LogFilePathConverter.DefaultPath, LogFilePathConverter.DefaultPathVariable);
                 }
-                else if (value.Trim().Equals(String.Empty) || value.Equals(LogFilePathConverter.DefaultPathVariable, StringComparison.InvariantCultureIgnoreCase))
+                else if (String.IsNullOrWhiteSpace(value) || value.Equals(LogFilePathConverter.DefaultPathVariable, StringComparison.InvariantCultureIgnoreCase))
                 {
                     devVal = LogFilePathConverter.DefaultPathVariable;
                 }

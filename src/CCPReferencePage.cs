@@ -196,7 +196,7 @@ namespace torneTec.PlatformObjects
                 {
                     // Raised whether or not the value was written, including after a swallowed
                     // verification failure.
-                    PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("ReferencePageAddress"));
+                    PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Address"));
                 }
             }
         }
@@ -260,7 +260,7 @@ namespace torneTec.PlatformObjects
                 if (PropertyChanged != null)
                 {
                     // Raised even when verification failed and nothing was written.
-                    PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("ReferencePageAddressExtension"));
+                    PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("AddressExtension"));
                 }
             }
         }

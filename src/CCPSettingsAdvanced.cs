@@ -982,7 +982,7 @@ namespace torneTec.PlatformObjects
         platform.EvalBool(ret);
         if (PropertyChanged != null)
         {
-          PropertyChanged(this, new PropertyChangedEventArgs("CCPByteOrder"));
+          PropertyChanged(this, new PropertyChangedEventArgs("ServiceByteOrder"));
         }
       }
     }

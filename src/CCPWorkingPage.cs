@@ -98,7 +98,7 @@ namespace torneTec.PlatformObjects
                 // rejection where nothing was stored.
                 if (PropertyChanged != null)
                 {
-                    PropertyChanged(this, new PropertyChangedEventArgs("WorkingPageAddress"));
+                    PropertyChanged(this, new PropertyChangedEventArgs("Address"));
                 }
             }
         }
@@ -167,7 +167,7 @@ namespace torneTec.PlatformObjects
 
                 if (PropertyChanged != null)
                 {
-                    PropertyChanged(this, new PropertyChangedEventArgs("WorkingPageAddressExtension"));
+                    PropertyChanged(this, new PropertyChangedEventArgs("AddressExtension"));
                 }
             }
         }

@@ -67,12 +67,12 @@ namespace torneTec.PlatformObjects
 
         public override void OnKeyDown(KeyEventArgs e)
         {
-            // Space toggles the flag even when the property is read-only, because the key handler
-            // has no read-only check.
+            // Space toggles the flag unless the property is read-only, with the same checks as the
+            // mouse path.
             if (e.KeyCode == Keys.Space)
             {
                 IPmCANIdentifierInternal pmCANIdentifierInternal = this.PropertyHolder.Value as IPmCANIdentifierInternal;
-                if (pmCANIdentifierInternal != null)
+                if (pmCANIdentifierInternal != null && !this.PropertyHolder.IsReadOnly && !this.PropertyHolder.IsReadOnlyByDependencies && !this.PropertyHolder.IsReadOnlyByParent)
                 {
                     pmCANIdentifierInternal.Extended = !pmCANIdentifierInternal.Extended;
                     this.extended = pmCANIdentifierInternal.Extended;
@@ -185,6 +185,12 @@ namespace torneTec.PlatformObjects
                     }
                 }
             }
+            // The handler moves from the previous holder to the current one, so it is added once.
+            if (this.subscribedHolder != null)
+            {
+                this.subscribedHolder.PropertyValueChanged -= new EventHandler(this.OnValueChanged);
+            }
+            this.subscribedHolder = this.PropertyHolder;
             this.PropertyHolder.PropertyValueChanged += new EventHandler(this.OnValueChanged);
             this.InitCheckedState(new Point(-1, -1));
         }
@@ -207,6 +213,12 @@ namespace torneTec.PlatformObjects
                 this.value = pmCANIdentifierInternal.Value;
                 this.extended = pmCANIdentifierInternal.Extended;
                 this.InitCheckedState(new Point(-1, -1));
+                // The value may change while the check box look stays the same, and then
+                // InitCheckedState does not repaint.
+                if ((this.ParentControl != null) && (this.Cell != null))
+                {
+                    this.ParentControl.Invalidate(this.Cell.Bounds);
+                }
             }
         }
 
@@ -247,6 +259,7 @@ namespace torneTec.PlatformObjects
         private bool extended;
         private bool mouseDown;
         private bool dirty;
+        private IPropertyHolder subscribedHolder;
         private CheckBoxState extendedState = CheckBoxState.UncheckedNormal;
         private Rectangle valueRectangle = Rectangle.Empty;
         private Rectangle checkBoxRectangle = Rectangle.Empty;

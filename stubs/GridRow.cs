@@ -186,10 +186,10 @@ namespace torneTec.Visualization.PropertyGrid
 
         private void SelectedObjectPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            // The cell repaints itself from its PropertyValueChanged handler.
             if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == property.Name)
             {
                 PropertyValueChanged?.Invoke(this, EventArgs.Empty);
-                Invalidate();
             }
         }
 

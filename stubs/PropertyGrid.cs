@@ -363,6 +363,14 @@ namespace torneTec.Visualization.PropertyGrid
     /// </summary>
     public class OwnerDrawGlyphLedCell : GridCellContentBase
     {
+        /// <summary>
+        /// Repaints the lamps whenever the holder reports a change of the value.
+        /// </summary>
+        public override void OnPropertyHolderChange()
+        {
+            PropertyHolder.PropertyValueChanged += (sender, e) => ParentControl?.Invalidate(Cell.Bounds);
+        }
+
         public override void Draw(PaintEventArgs e)
         {
             ILedDisplay leds = PropertyHolder.Value as ILedDisplay;

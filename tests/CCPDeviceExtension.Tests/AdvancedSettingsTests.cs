@@ -39,8 +39,11 @@ namespace CCPDeviceExtension.Tests
         public void ByteOrderTextMapsBothWaysAndUnknownTextIsRefused(ByteOrder order, string text)
         {
             IPmCCPSettingsAdvanced a = Pm;
+            string changed = null;
+            f.Platform.CCPSettings.Advanced.PropertyChanged += (sender, e) => changed = e.PropertyName;
             a.ServiceByteOrder = order == ByteOrder.Intel ? ByteOrder.Motorola : ByteOrder.Intel;
             a.ServiceByteOrder = order;
+            Assert.Equal("ServiceByteOrder", changed);
             Assert.Equal(text, f.Read("CCPByteOrder"));
             Assert.Equal(order, a.ServiceByteOrder);
             f.Device.SetPropertyValue("CCPByteOrder", text.ToUpperInvariant());

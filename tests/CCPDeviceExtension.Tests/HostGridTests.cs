@@ -57,7 +57,24 @@ namespace CCPDeviceExtension.Tests
                 // Connected, the row is read-only by its dependency on ConnectionState.
                 ((IPmCCPPlatform)f.Platform).Connect();
                 Click(row, OnBox);
+                row.CellContent.OnKeyDown(new KeyEventArgs(Keys.Space));
                 Assert.Equal(0, f.Read("ExtMasterID"));
+            }
+        }
+
+        [Fact]
+        public void AnIdentifierChangeFromAutomationRepaintsTheCellWhenExtendedStaysTheSame()
+        {
+            using (var f = new PlatformFixture())
+            using (var row = new GridRow("MasterIdentifierForGrid", f.Platform.CCPSettings) { Width = 400 })
+            {
+                row.CreateControl();
+                int repaints = 0;
+                row.Invalidated += (sender, e) => repaints++;
+
+                ((IPmCCPPlatform)f.Platform).CCPSettings.MasterIdentifier.Value = 0x123;
+
+                Assert.NotEqual(0, repaints);
             }
         }
 
@@ -66,6 +83,7 @@ namespace CCPDeviceExtension.Tests
         [InlineData("1ABCDE\r", 0x1ABCDE, 1)]
         [InlineData("7FF\u001b", 0x7E0, 0)]
         [InlineData("7G\r", 0x7, 0)]
+        [InlineData("7!F\r", 0x7F, 0)]
         public void TheEditorTakesHexDigitsWritesOnEnterAndDropsOnEscape(string typed, int identifier, int extended)
         {
             using (var f = new PlatformFixture())
@@ -75,7 +93,7 @@ namespace CCPDeviceExtension.Tests
                 TextBox valueBox = (TextBox)row.Editor.Controls[0];
                 foreach (char key in typed)
                 {
-                    Press(valueBox, (Keys)key);
+                    Press(valueBox, key);
                 }
 
                 Assert.Null(row.Editor);
@@ -94,15 +112,15 @@ namespace CCPDeviceExtension.Tests
         /// One keystroke as Windows delivers it to the focused text box: KeyDown, then for a
         /// character key KeyPress, and the character is typed unless a handler took it. Mono's
         /// SendKeys only reaches the window manager's active window, and Xvfb has none, so the
-        /// protected handlers are called directly.
+        /// protected handlers are called directly. '!' is typed as Shift+1.
         /// </summary>
-        private static void Press(TextBox box, Keys key)
+        private static void Press(TextBox box, char typed)
         {
-            var down = new KeyEventArgs(key);
+            var down = new KeyEventArgs(typed == '!' ? Keys.Shift | Keys.D1 : (Keys)typed);
             Raise(box, "OnKeyDown", down);
-            if (!box.IsDisposed && char.IsLetterOrDigit((char)key))
+            if (!box.IsDisposed && typed > ' ')
             {
-                var press = new KeyPressEventArgs((char)key);
+                var press = new KeyPressEventArgs(typed);
                 Raise(box, "OnKeyPress", press);
                 if (!press.Handled)
                 {
