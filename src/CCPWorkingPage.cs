@@ -28,7 +28,7 @@ namespace torneTec.PlatformObjects
         [torneTec.Visualization.PropertyGrid.SortOrder(2040)]
         [torneTec.Visualization.PropertyGrid.LocalizableDisplayName("IDS_DISPLAY_NAME_WP_PAGE_ADDR", "torneTec.PlatformObjects.Properties.Resources", "torneTec.Platform.CCPDeviceExtension")]
         [torneTec.Visualization.PropertyGrid.LocalizableDescription("IDS_DESCRIPTION_WP_PAGE_ADDR", "torneTec.PlatformObjects.Properties.Resources", "torneTec.Platform.CCPDeviceExtension")]
-        [torneTec.Visualization.PropertyGrid.DependencyInvokeBinding("ConnectionState", (torneTec.PlatformManagement.Automation.ConnectionState)1)]
+        [torneTec.Visualization.PropertyGrid.DependencyInvokeBinding("ConnectionState", torneTec.PlatformManagement.Automation.ConnectionState.Disconnected)]
         [torneTec.Visualization.HelpID(50360336)]
         [torneTec.Visualization.PropertyGrid.DisplayFormat(torneTec.Visualization.PropertyGrid.DisplayFormat.Hexadecimal)]
         public int Address
@@ -106,7 +106,7 @@ namespace torneTec.PlatformObjects
         [torneTec.Visualization.PropertyGrid.SortOrder(2030)]
         [torneTec.Visualization.PropertyGrid.LocalizableDisplayName("IDS_DISPLAY_NAME_WP_PAGE_ADDR_EXT", "torneTec.PlatformObjects.Properties.Resources", "torneTec.Platform.CCPDeviceExtension")]
         [torneTec.Visualization.PropertyGrid.LocalizableDescription("IDS_DESCRIPTION_WP_PAGE_ADDR_EXT", "torneTec.PlatformObjects.Properties.Resources", "torneTec.Platform.CCPDeviceExtension")]
-        [torneTec.Visualization.PropertyGrid.DependencyInvokeBinding("ConnectionState", (torneTec.PlatformManagement.Automation.ConnectionState)1)]
+        [torneTec.Visualization.PropertyGrid.DependencyInvokeBinding("ConnectionState", torneTec.PlatformManagement.Automation.ConnectionState.Disconnected)]
         [torneTec.Visualization.HelpID(50360337)]
         [torneTec.Visualization.PropertyGrid.DisplayFormat(torneTec.Visualization.PropertyGrid.DisplayFormat.Hexadecimal)]
         public int AddressExtension
