@@ -207,7 +207,7 @@ namespace torneTec.PlatformObjects
                 // below.
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    return m_STAInvoker.Call<CCPChecksumCalculationType>((STAInvoker.STACallWrapper<CCPChecksumCalculationType>)delegate { return ((IPmCCPChecksumCalculation)this).Algorithm; });
+                    return m_STAInvoker.Call<CCPChecksumCalculationType>(delegate { return ((IPmCCPChecksumCalculation)this).Algorithm; });
                 }
                 // The flag is scoped to the inner call, so the public property runs in automation
                 // mode and is reset on exit, even when an exception is thrown.
@@ -222,7 +222,7 @@ namespace torneTec.PlatformObjects
             {
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    m_STAInvoker.Call<CCPChecksumCalculationType>((STAInvoker.STACallWrapperVoid<CCPChecksumCalculationType>)delegate(CCPChecksumCalculationType v) { ((IPmCCPChecksumCalculation)this).Algorithm = v; }, value);
+                    m_STAInvoker.Call<CCPChecksumCalculationType>(delegate(CCPChecksumCalculationType v) { ((IPmCCPChecksumCalculation)this).Algorithm = v; }, value);
                     return;
                 }
                 using (new AutomationFlag(true))
@@ -259,7 +259,7 @@ namespace torneTec.PlatformObjects
             {
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    return m_STAInvoker.Call<string>((STAInvoker.STACallWrapper<string>)delegate { return ((IPmCCPChecksumCalculation)this).ChecksumDLLFullPath; });
+                    return m_STAInvoker.Call<string>(delegate { return ((IPmCCPChecksumCalculation)this).ChecksumDLLFullPath; });
                 }
                 using (new AutomationFlag(true))
                 {
@@ -270,7 +270,7 @@ namespace torneTec.PlatformObjects
             {
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    m_STAInvoker.Call<string>((STAInvoker.STACallWrapperVoid<string>)delegate(string v) { ((IPmCCPChecksumCalculation)this).ChecksumDLLFullPath = v; }, value);
+                    m_STAInvoker.Call<string>(delegate(string v) { ((IPmCCPChecksumCalculation)this).ChecksumDLLFullPath = v; }, value);
                     return;
                 }
                 // Same rules as the Algorithm setter: marshal to STA, run in automation mode, and
@@ -303,7 +303,7 @@ namespace torneTec.PlatformObjects
             {
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    return m_STAInvoker.Call<int>((STAInvoker.STACallWrapper<int>)delegate { return ((IPmCCPChecksumCalculation)this).MaximumBlockSize; });
+                    return m_STAInvoker.Call<int>(delegate { return ((IPmCCPChecksumCalculation)this).MaximumBlockSize; });
                 }
                 using (new AutomationFlag(true))
                 {
@@ -314,7 +314,7 @@ namespace torneTec.PlatformObjects
             {
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    m_STAInvoker.Call<int>((STAInvoker.STACallWrapperVoid<int>)delegate(int v) { ((IPmCCPChecksumCalculation)this).MaximumBlockSize = v; }, value);
+                    m_STAInvoker.Call<int>(delegate(int v) { ((IPmCCPChecksumCalculation)this).MaximumBlockSize = v; }, value);
                     return;
                 }
                 // Same configuration gate as the other setters. Range checking happens later, in
@@ -347,7 +347,7 @@ namespace torneTec.PlatformObjects
             {
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    return m_STAInvoker.Call<bool>((STAInvoker.STACallWrapper<bool>)delegate { return ((IPmCCPChecksumCalculation)this).UseChecksumCalculation; });
+                    return m_STAInvoker.Call<bool>(delegate { return ((IPmCCPChecksumCalculation)this).UseChecksumCalculation; });
                 }
                 using (new AutomationFlag(true))
                 {
@@ -358,7 +358,7 @@ namespace torneTec.PlatformObjects
             {
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    m_STAInvoker.Call<bool>((STAInvoker.STACallWrapperVoid<bool>)delegate(bool v) { ((IPmCCPChecksumCalculation)this).UseChecksumCalculation = v; }, value);
+                    m_STAInvoker.Call<bool>(delegate(bool v) { ((IPmCCPChecksumCalculation)this).UseChecksumCalculation = v; }, value);
                     return;
                 }
                 // Same configuration gate. The enable/disable memory lives in the public

@@ -81,7 +81,7 @@ namespace torneTec.PlatformObjects
                     // The lock check runs before this assignment, so when configuration is locked
                     // the stored value is left untouched and the caller gets
                     // InvalidOperationException instead.
-                    AutomaticReconnectBehavior = (Automation.AutomaticReconnectBehavior)value;
+                    AutomaticReconnectBehavior = value;
                 }
             }
         }
@@ -109,7 +109,7 @@ namespace torneTec.PlatformObjects
                 {
                     object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
 
-                    ConfirmAutomaticPageSwitch = (bool)value;
+                    ConfirmAutomaticPageSwitch = value;
                 }
             }
         }
@@ -137,7 +137,7 @@ namespace torneTec.PlatformObjects
                 {
                     object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
 
-                    CrossRead = (bool)value;
+                    CrossRead = value;
                 }
             }
         }
@@ -165,7 +165,7 @@ namespace torneTec.PlatformObjects
                 {
                     object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
 
-                    DisplayStatusInformation = (bool)value;
+                    DisplayStatusInformation = value;
                 }
             }
         }
@@ -193,7 +193,7 @@ namespace torneTec.PlatformObjects
                 {
                     object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
 
-                    EnablePlatform = (bool)value;
+                    EnablePlatform = value;
                 }
             }
         }
@@ -221,7 +221,7 @@ namespace torneTec.PlatformObjects
                 {
                     object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
 
-                    EnableResynchronizePlatform = (bool)value;
+                    EnableResynchronizePlatform = value;
                 }
             }
         }
@@ -249,7 +249,7 @@ namespace torneTec.PlatformObjects
                 {
                     object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
 
-                    InitialPage = (Automation.InitialPageType)value;
+                    InitialPage = value;
                 }
             }
         }
@@ -280,7 +280,7 @@ namespace torneTec.PlatformObjects
                     object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
 
                     // Written through base explicitly, bypassing any override in this class.
-                    base.ModelIsExecutedInRealTime = (bool)value;
+                    base.ModelIsExecutedInRealTime = value;
                 }
             }
         }
@@ -372,7 +372,7 @@ namespace torneTec.PlatformObjects
                     object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
 
                     // Written through base directly, skipping the override declared in this class.
-                    base.StartUnplugged = (bool)value;
+                    base.StartUnplugged = value;
                 }
             }
         }
@@ -400,7 +400,7 @@ namespace torneTec.PlatformObjects
                 {
                     object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
 
-                    VerifyPageConsistency = (bool)value;
+                    VerifyPageConsistency = value;
                 }
 
             }

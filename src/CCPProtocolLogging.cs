@@ -574,7 +574,7 @@ namespace torneTec.PlatformObjects
 
                 // The size in bytes is passed to the device verifier as an object, and the
                 // verifier may hand back a replacement in the ref argument.
-                object devVal = (object)value;
+                object devVal = value;
                 object verifiedValue = null;
 
                 bool StringValIsValid = true;

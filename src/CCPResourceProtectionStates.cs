@@ -116,7 +116,7 @@ namespace torneTec.PlatformObjects
             {
                 // The device result is cast straight to ECUStateFlag without range checking. Any
                 // value other than the two known flags shows as grey in GetLedColor.
-                return (ECUStateFlag)((ICcpPlatformBase)((DeviceExtensionBase)this.platform).Device).RsrcCALProtected();
+                return (ECUStateFlag)((ICcpPlatformBase)this.platform.Device).RsrcCALProtected();
             }
         }
 
@@ -132,7 +132,7 @@ namespace torneTec.PlatformObjects
         {
             get
             {
-                return (ECUStateFlag)((ICcpPlatformBase)((DeviceExtensionBase)this.platform).Device).RsrcDAQProtected();
+                return (ECUStateFlag)((ICcpPlatformBase)this.platform.Device).RsrcDAQProtected();
             }
         }
 
@@ -148,7 +148,7 @@ namespace torneTec.PlatformObjects
         {
             get
             {
-                return (ECUStateFlag)((ICcpPlatformBase)((DeviceExtensionBase)this.platform).Device).RsrcPGMProtected();
+                return (ECUStateFlag)((ICcpPlatformBase)this.platform.Device).RsrcPGMProtected();
             }
         }
 

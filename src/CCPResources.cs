@@ -114,7 +114,7 @@ namespace torneTec.PlatformObjects
             {
                 // The device result is cast to ECUStateFlag unchecked. Values other than enabled
                 // and disabled appear grey.
-                return (ECUStateFlag)((ICcpPlatformBase)((DeviceExtensionBase)this.platform).Device).RsrcCALAvailable();
+                return (ECUStateFlag)((ICcpPlatformBase)this.platform.Device).RsrcCALAvailable();
             }
         }
 
@@ -130,7 +130,7 @@ namespace torneTec.PlatformObjects
         {
             get
             {
-                return (ECUStateFlag)((ICcpPlatformBase)((DeviceExtensionBase)this.platform).Device).RsrcDAQAvailable();
+                return (ECUStateFlag)((ICcpPlatformBase)this.platform.Device).RsrcDAQAvailable();
             }
         }
 
@@ -146,7 +146,7 @@ namespace torneTec.PlatformObjects
         {
             get
             {
-                return (ECUStateFlag)((ICcpPlatformBase)((DeviceExtensionBase)this.platform).Device).RsrcPGMAvailable();
+                return (ECUStateFlag)((ICcpPlatformBase)this.platform.Device).RsrcPGMAvailable();
             }
         }
 

@@ -152,7 +152,7 @@ namespace torneTec.PlatformObjects
                 m_platform.EvalBool(result);
                 // Unboxing requires the driver to hand back an Int32. Every non-zero value is read
                 // as extended.
-                if ((Int32)buffer != (Int32)0)
+                if ((Int32)buffer != 0)
                 {
                     return true;
                 }

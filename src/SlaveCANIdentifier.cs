@@ -156,7 +156,7 @@ namespace torneTec.PlatformObjects
                 m_platform.EvalBool(result);
                 // The driver must return a boxed Int32, or unboxing throws. Any non-zero value
                 // counts as extended.
-                if ((Int32)buffer != (Int32)0)
+                if ((Int32)buffer != 0)
                 {
                     return true;
                 }
