@@ -198,7 +198,6 @@ namespace torneTec.PlatformObjects
             base.OnPaint(e);
 
             Point point = new Point(this.Width / 2, 0);
-            Point point2 = new Point(point.X, this.Height);
 
             SizeF glyphSize = CheckBoxRenderer.GetGlyphSize(e.Graphics, this.extendedState);
             // Centres the glyph vertically, 4 px right of the divider drawn in OnPaintBackground.

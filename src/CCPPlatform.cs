@@ -899,8 +899,6 @@ namespace torneTec.PlatformObjects
             // The return code of the device command goes to HandleStack, and
             // ActivateDataPageFreezing itself returns nothing.
             HandleStack(r);
-
-            return;
         }
 
         /// <summary>

@@ -264,6 +264,6 @@ namespace torneTec.PlatformObjects
                 }
             }
         }
-        public event System.ComponentModel.PropertyChangedEventHandler? PropertyChanged;
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
     }
 }

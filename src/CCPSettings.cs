@@ -47,7 +47,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag automationFlag = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return this.Advanced;
                     }

@@ -224,7 +224,7 @@ namespace torneTec.PlatformObjects
                 {
                     ((ICcpPlatformBase)platform.Device).VerifyPropertyValue((int)ehIdentifierSlave.nidIdentifierSlave, (int)uValue, ref correctedVal);
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     // Automation callers get the validation exception; interactive callers have
                     // the write skipped silently.

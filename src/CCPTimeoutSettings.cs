@@ -192,7 +192,7 @@ namespace torneTec.PlatformObjects
 				{
 					((ICcpPlatformBase)platform.Device).VerifyPropertyValue((int)ehTimeout.nidTimeoutQueryBuildChecksum, val, ref correctedVal);
 				}
-				catch (Exception ex)
+				catch (Exception)
 				{
 					// Automation callers see the validation exception; interactive edits are
 					// dropped without storing anything.
@@ -269,7 +269,7 @@ namespace torneTec.PlatformObjects
 				{
 					((ICcpPlatformBase)platform.Device).VerifyPropertyValue((int)ehTimeout.nidTimeout, val, ref correctedVal);
 				}
-				catch (Exception ex)
+				catch (Exception)
 				{
 					// Automation callers see the validation exception; interactive edits are
 					// dropped without storing anything.

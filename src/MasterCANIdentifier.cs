@@ -38,7 +38,7 @@ namespace torneTec.PlatformObjects
                 {
                     // Disposal is guaranteed by using, even if the property throws, so the flag is
                     // scoped to exactly this call.
-                    using (AutomationFlag aFlag = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return this.Value;
                     }
@@ -53,7 +53,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag aFlag = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         this.Value = value;
                     }
@@ -72,7 +72,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag aFlag = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return this.Extended;
                     }
@@ -87,7 +87,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag aFlag = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         this.Extended = value;
                     }

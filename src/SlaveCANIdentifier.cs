@@ -41,7 +41,7 @@ namespace torneTec.PlatformObjects
                 {
                     // The using block disposes the flag even when the property throws, so the flag
                     // never outlives this call.
-                    using (AutomationFlag aFlag = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return this.Value;
                     }
@@ -56,7 +56,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag aFlag = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         this.Value = value;
                     }
@@ -75,7 +75,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag aFlag = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         return this.Extended;
                     }
@@ -90,7 +90,7 @@ namespace torneTec.PlatformObjects
                 }
                 else
                 {
-                    using (AutomationFlag aFlag = new AutomationFlag(true))
+                    using (new AutomationFlag(true))
                     {
                         this.Extended = value;
                     }
