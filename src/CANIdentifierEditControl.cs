@@ -156,7 +156,7 @@ namespace torneTec.PlatformObjects
         }
 
         /// <summary>
-        /// Handle the Maouse leave event
+        /// Handle the Mouse leave event
         /// </summary>
         /// <param name="e">The event data</param>
         protected override void OnMouseLeave(EventArgs e)
@@ -197,11 +197,11 @@ namespace torneTec.PlatformObjects
         {
             base.OnPaint(e);
 
-            Point point = new Point(this.Width / 2, 0);
+            Point dividerTop = new Point(this.Width / 2, 0);
 
             SizeF glyphSize = CheckBoxRenderer.GetGlyphSize(e.Graphics, this.extendedState);
             // Centres the glyph vertically, 4 px right of the divider drawn in OnPaintBackground.
-            Point position = new Point(point.X + 4, (int)((this.Height - glyphSize.Height) / 2f));
+            Point position = new Point(dividerTop.X + 4, (int)((this.Height - glyphSize.Height) / 2f));
 
             CheckBoxRenderer.DrawCheckBox(e.Graphics,
                 position,
@@ -209,7 +209,7 @@ namespace torneTec.PlatformObjects
 
             // The label sits 6 px right of the glyph, so gridContainer must be set before the
             // first paint.
-            PointF output = new PointF(point.X + glyphSize.Width + 6, (this.Height - TextRenderer.MeasureText("Extended", this.gridContainer.Font).Height) / 2);
+            PointF output = new PointF(dividerTop.X + glyphSize.Width + 6, (this.Height - TextRenderer.MeasureText("Extended", this.gridContainer.Font).Height) / 2);
             e.Graphics.DrawString("Extended", 
                 this.gridContainer.Font,
                 SystemBrushes.WindowText,
@@ -225,13 +225,13 @@ namespace torneTec.PlatformObjects
             base.OnPaintBackground(pevent);
 
             // The divider at Width / 2 must match the split used in OnSizeChanged and OnPaint.
-            Point point = new Point(this.Width / 2, 0);
-            Point point2 = new Point(point.X, this.Height);
+            Point dividerTop = new Point(this.Width / 2, 0);
+            Point dividerBottom = new Point(dividerTop.X, this.Height);
 
             pevent.Graphics.DrawLine(
                 SystemPens.InactiveBorder,
-                point,
-                point2);
+                dividerTop,
+                dividerBottom);
         }
 
 

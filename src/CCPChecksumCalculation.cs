@@ -502,7 +502,7 @@ namespace torneTec.PlatformObjects
             }
             // The device checks the value first. If the check throws, automation callers get the
             // original exception with its stack trace. Interactive callers have nothing written. A
-            // non-null vval means the device proposed another value: automation rejects it with
+            // non-null correctedValue means the device proposed another value: automation rejects it with
             // ArgumentException, and the grid stores the proposed value instead.
             set
             {
@@ -510,11 +510,11 @@ namespace torneTec.PlatformObjects
 
                 // try to verify the value
                 object val = value;
-                object vval = null;
+                object correctedValue = null;
                 bool validated = true;
                 try
                 {
-                    ((ICcpPlatformBase)platform.Device).VerifyPropertyValue(16777217, val, ref vval);
+                    ((ICcpPlatformBase)platform.Device).VerifyPropertyValue(16777217, val, ref correctedValue);
                 }
                 catch (Exception ex)
                 {
@@ -532,7 +532,7 @@ namespace torneTec.PlatformObjects
                 {
                     // Validation passed, but the device returned a corrected value. Only the GUI
                     // accepts the substitute silently.
-                    if (vval != null)
+                    if (correctedValue != null)
                     {
                         if (platform.IsAutomated)
                         {
@@ -540,7 +540,7 @@ namespace torneTec.PlatformObjects
                         }
                         else
                         {
-                            val = vval;
+                            val = correctedValue;
                         }
                     }
 
@@ -586,11 +586,11 @@ namespace torneTec.PlatformObjects
 
                 // try to verify the value
                 object val = value;
-                object vval = null;
+                object correctedValue = null;
                 bool validated = true;
                 try
                 {
-                    ((ICcpPlatformBase)platform.Device).VerifyPropertyValue(16777227, val, ref vval);
+                    ((ICcpPlatformBase)platform.Device).VerifyPropertyValue(16777227, val, ref correctedValue);
                 }
                 catch (Exception ex)
                 {
@@ -604,7 +604,7 @@ namespace torneTec.PlatformObjects
 
                 if (validated)
                 {
-                    if (vval != null)
+                    if (correctedValue != null)
                     {
                         if (platform.IsAutomated)
                         {
@@ -612,7 +612,7 @@ namespace torneTec.PlatformObjects
                         }
                         else
                         {
-                            val = vval;
+                            val = correctedValue;
                         }
                     }
 

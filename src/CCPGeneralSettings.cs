@@ -76,7 +76,7 @@ namespace torneTec.PlatformObjects
                     // second item is a string; that string becomes the exception message. If the
                     // entry is absent, has another length or type, or the message is not a string,
                     // the write goes ahead unchanged.
-                    object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
+                    object[] data = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (data != null && data.Length == 2 && data[0] is bool && !(bool)data[0]) { string message = data[1] as string; if (message != null) throw new InvalidOperationException(message); }
 
                     // The lock check runs before this assignment, so when configuration is locked
                     // the stored value is left untouched and the caller gets
@@ -107,7 +107,7 @@ namespace torneTec.PlatformObjects
 
                 using (new torneTec.Common.Automation.AutomationFlag(true))
                 {
-                    object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
+                    object[] data = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (data != null && data.Length == 2 && data[0] is bool && !(bool)data[0]) { string message = data[1] as string; if (message != null) throw new InvalidOperationException(message); }
 
                     ConfirmAutomaticPageSwitch = value;
                 }
@@ -135,7 +135,7 @@ namespace torneTec.PlatformObjects
 
                 using (new torneTec.Common.Automation.AutomationFlag(true))
                 {
-                    object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
+                    object[] data = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (data != null && data.Length == 2 && data[0] is bool && !(bool)data[0]) { string message = data[1] as string; if (message != null) throw new InvalidOperationException(message); }
 
                     CrossRead = value;
                 }
@@ -163,7 +163,7 @@ namespace torneTec.PlatformObjects
 
                 using (new torneTec.Common.Automation.AutomationFlag(true))
                 {
-                    object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
+                    object[] data = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (data != null && data.Length == 2 && data[0] is bool && !(bool)data[0]) { string message = data[1] as string; if (message != null) throw new InvalidOperationException(message); }
 
                     DisplayStatusInformation = value;
                 }
@@ -191,7 +191,7 @@ namespace torneTec.PlatformObjects
 
                 using (new torneTec.Common.Automation.AutomationFlag(true))
                 {
-                    object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
+                    object[] data = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (data != null && data.Length == 2 && data[0] is bool && !(bool)data[0]) { string message = data[1] as string; if (message != null) throw new InvalidOperationException(message); }
 
                     EnablePlatform = value;
                 }
@@ -219,7 +219,7 @@ namespace torneTec.PlatformObjects
 
                 using (new torneTec.Common.Automation.AutomationFlag(true))
                 {
-                    object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
+                    object[] data = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (data != null && data.Length == 2 && data[0] is bool && !(bool)data[0]) { string message = data[1] as string; if (message != null) throw new InvalidOperationException(message); }
 
                     EnableResynchronizePlatform = value;
                 }
@@ -247,7 +247,7 @@ namespace torneTec.PlatformObjects
 
                 using (new torneTec.Common.Automation.AutomationFlag(true))
                 {
-                    object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
+                    object[] data = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (data != null && data.Length == 2 && data[0] is bool && !(bool)data[0]) { string message = data[1] as string; if (message != null) throw new InvalidOperationException(message); }
 
                     InitialPage = value;
                 }
@@ -277,7 +277,7 @@ namespace torneTec.PlatformObjects
 
                 using (new torneTec.Common.Automation.AutomationFlag(true))
                 {
-                    object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
+                    object[] data = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (data != null && data.Length == 2 && data[0] is bool && !(bool)data[0]) { string message = data[1] as string; if (message != null) throw new InvalidOperationException(message); }
 
                     // Written through base explicitly, bypassing any override in this class.
                     base.ModelIsExecutedInRealTime = value;
@@ -306,7 +306,7 @@ namespace torneTec.PlatformObjects
 
                 using (new torneTec.Common.Automation.AutomationFlag(true))
                 {
-                    object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
+                    object[] data = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (data != null && data.Length == 2 && data[0] is bool && !(bool)data[0]) { string message = data[1] as string; if (message != null) throw new InvalidOperationException(message); }
 
                     // The value is stored without checking
                     // SupportsResumeOnlineCalibrationBehavior; callers that need to know whether a
@@ -337,7 +337,7 @@ namespace torneTec.PlatformObjects
 
                 using (new torneTec.Common.Automation.AutomationFlag(true))
                 {
-                    object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
+                    object[] data = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (data != null && data.Length == 2 && data[0] is bool && !(bool)data[0]) { string message = data[1] as string; if (message != null) throw new InvalidOperationException(message); }
 
                     // The value is stored without checking SupportsStartOnlineCalibrationBehavior;
                     // callers can query that method first.
@@ -369,7 +369,7 @@ namespace torneTec.PlatformObjects
 
                 using (new torneTec.Common.Automation.AutomationFlag(true))
                 {
-                    object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
+                    object[] data = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (data != null && data.Length == 2 && data[0] is bool && !(bool)data[0]) { string message = data[1] as string; if (message != null) throw new InvalidOperationException(message); }
 
                     // Written through base directly, skipping the override declared in this class.
                     base.StartUnplugged = value;
@@ -398,7 +398,7 @@ namespace torneTec.PlatformObjects
 
                 using (new torneTec.Common.Automation.AutomationFlag(true))
                 {
-                    object[] r = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (r != null && r.Length == 2 && r[0] is bool && !(bool)r[0]) { string t = r[1] as string; if (t != null) throw new InvalidOperationException(t); }
+                    object[] data = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[]; if (data != null && data.Length == 2 && data[0] is bool && !(bool)data[0]) { string message = data[1] as string; if (message != null) throw new InvalidOperationException(message); }
 
                     VerifyPageConsistency = value;
                 }

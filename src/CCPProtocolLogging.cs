@@ -248,20 +248,20 @@ namespace torneTec.PlatformObjects
         {
             get
             {
-                object ret_Severity = null;
+                object ret_LogLevel = null;
                 // The device stores a LogLevel. The cast below throws if the slot holds anything
                 // else or is null.
-                bool ok = basePlatform.GetDevicePropertyValue("ProtocolLayerLoggingLevelCommunications", out ret_Severity);
+                bool ok = basePlatform.GetDevicePropertyValue("ProtocolLayerLoggingLevelCommunications", out ret_LogLevel);
                 EvalBool(ok);
-                return TranslateToCommsLog((LogLevel)(ret_Severity));
+                return TranslateToCommsLog((LogLevel)(ret_LogLevel));
             }
             set
             {
                 // The disconnected check runs before translation and before any device write, so a
                 // connected device rejects the call even for a valid level.
                 basePlatform.CheckDeviceStateDisconnected();
-                LogLevel Severity = Translate(value);
-                bool ok = basePlatform.SetDevicePropertyValue("ProtocolLayerLoggingLevelCommunications", Severity);
+                LogLevel logLevel = Translate(value);
+                bool ok = basePlatform.SetDevicePropertyValue("ProtocolLayerLoggingLevelCommunications", logLevel);
                 EvalBool(ok);
                 // Raised only after the device write succeeded, since EvalBool throws first on
                 // failure.
@@ -321,20 +321,20 @@ namespace torneTec.PlatformObjects
         {
             get
             {
-                object ret_Severity = null;
+                object ret_LogLevel = null;
                 // Same storage rule as Communication: a boxed LogLevel under its own property
                 // name.
-                bool ok = basePlatform.GetDevicePropertyValue("ProtocolLayerLoggingLevelConfig", out ret_Severity);
+                bool ok = basePlatform.GetDevicePropertyValue("ProtocolLayerLoggingLevelConfig", out ret_LogLevel);
                 EvalBool(ok);
-                return TranslateToConfigLog((LogLevel)(ret_Severity));
+                return TranslateToConfigLog((LogLevel)(ret_LogLevel));
             }
             set
             {
                 // Same ordering as Communication: the state check comes before translation and the
                 // write.
                 basePlatform.CheckDeviceStateDisconnected();
-                LogLevel Severity = Translate(value);
-                bool ok = basePlatform.SetDevicePropertyValue("ProtocolLayerLoggingLevelConfig", Severity);
+                LogLevel logLevel = Translate(value);
+                bool ok = basePlatform.SetDevicePropertyValue("ProtocolLayerLoggingLevelConfig", logLevel);
                 EvalBool(ok);
                 // Raised only after a successful write, as for Communication.
                 if (this.PropertyChanged != null)
@@ -460,7 +460,7 @@ namespace torneTec.PlatformObjects
 
                 bool StringValIsValid = true;
                 object devVal = value;
-                object VERIFIEDDEVVALUE = null;
+                object verifiedValue = null;
 
                 // A path containing the default folder is stored on the device with that folder
                 // replaced by the placeholder variable. The getter turns it back, so reading after
@@ -484,7 +484,7 @@ namespace torneTec.PlatformObjects
                 {
                     try
                     {
-                        ((ICcpPlatformBase)basePlatform.Device).VerifyPropertyValue((int)CcpDeviceProperties.LogFileDirectory, devVal, ref VERIFIEDDEVVALUE);
+                        ((ICcpPlatformBase)basePlatform.Device).VerifyPropertyValue((int)CcpDeviceProperties.LogFileDirectory, devVal, ref verifiedValue);
                     }
                     catch (Exception e)
                     {
@@ -577,7 +577,7 @@ namespace torneTec.PlatformObjects
                 object devVal = value;
                 object verifiedValue = null;
 
-                bool StringValIsValid = true;
+                bool valueIsValid = true;
 
                 try
                 {
@@ -590,10 +590,10 @@ namespace torneTec.PlatformObjects
                     if (basePlatform.IsAutomated)
                         System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e).Throw();
                     else
-                        StringValIsValid = false;
+                        valueIsValid = false;
                 }
 
-                if (StringValIsValid)
+                if (valueIsValid)
                 {
                     // A non-null verified value means the device offered a corrected value for one
                     // it does not accept. Automated callers get an ArgumentException. Interactive

@@ -101,12 +101,12 @@ namespace torneTec.PlatformObjects
                 platform.CheckDeviceStateDisconnected();
 
                 object value2Set = value;
-                object errorString = null;
+                object correctedValue = null;
                 bool ret = true;
 
                 try
                 {
-                    ((ICcpPlatformBase)platform.Device).VerifyPropertyValue(16777227, value2Set, ref errorString);
+                    ((ICcpPlatformBase)platform.Device).VerifyPropertyValue(16777227, value2Set, ref correctedValue);
                 }
                 catch (System.Exception ex)
                 {
@@ -123,19 +123,19 @@ namespace torneTec.PlatformObjects
 
                 if (ret == true)
                 {
-                    if (errorString != null)
+                    if (correctedValue != null)
                     {
                         if (platform.IsAutomated)
                         {
                             // Automation callers get an ArgumentException with no message as soon
-                            // as the verifier reports anything in errorString.
+                            // as the verifier reports anything in correctedValue.
                             throw new System.ArgumentException();
                         }
 
-                        // Interactively, a non-null errorString does not reject the edit. Whatever
-                        // the verifier returned in errorString becomes the value written to
+                        // Interactively, a non-null correctedValue does not reject the edit. Whatever
+                        // the verifier returned in correctedValue becomes the value written to
                         // SeedKeyDllCal.
-                        value2Set = errorString;
+                        value2Set = correctedValue;
                     }
 
                     // Only reached when verification did not throw. EvalBool decides what a false
@@ -178,16 +178,16 @@ namespace torneTec.PlatformObjects
             set
             {
                 // Same order as the CAL setter: connection check, verification, optional
-                // substitution from errorString, store, then change notification.
+                // substitution from correctedValue, store, then change notification.
                 platform.CheckDeviceStateDisconnected();
 
                 object value2Set = value;
-                object errorString = null;
+                object correctedValue = null;
                 bool ret = true;
 
                 try
                 {
-                    ((ICcpPlatformBase)platform.Device).VerifyPropertyValue(16777227, value2Set, ref errorString);
+                    ((ICcpPlatformBase)platform.Device).VerifyPropertyValue(16777227, value2Set, ref correctedValue);
                 }
                 catch (System.Exception ex)
                 {
@@ -203,16 +203,16 @@ namespace torneTec.PlatformObjects
 
                 if (ret == true)
                 {
-                    if (errorString != null)
+                    if (correctedValue != null)
                     {
                         if (platform.IsAutomated)
                         {
                             throw new System.ArgumentException();
                         }
 
-                        // Interactively, the verifier's errorString is written to SeedKeyDllDaq
+                        // Interactively, the verifier's correctedValue is written to SeedKeyDllDaq
                         // instead of the entered value.
-                        value2Set = errorString;
+                        value2Set = correctedValue;
                     }
 
                     ret = platform.SetDevicePropertyValue("SeedKeyDllDaq", value2Set);
@@ -252,16 +252,16 @@ namespace torneTec.PlatformObjects
             set
             {
                 // Same order as the CAL setter: connection check, verification, optional
-                // substitution from errorString, store, then change notification.
+                // substitution from correctedValue, store, then change notification.
                 platform.CheckDeviceStateDisconnected();
 
                 object value2Set = value;
-                object errorString = null;
+                object correctedValue = null;
                 bool ret = true;
 
                 try
                 {
-                    ((ICcpPlatformBase)platform.Device).VerifyPropertyValue(16777227, value2Set, ref errorString);
+                    ((ICcpPlatformBase)platform.Device).VerifyPropertyValue(16777227, value2Set, ref correctedValue);
                 }
                 catch (System.Exception ex)
                 {
@@ -277,16 +277,16 @@ namespace torneTec.PlatformObjects
 
                 if (ret == true)
                 {
-                    if (errorString != null)
+                    if (correctedValue != null)
                     {
                         if (platform.IsAutomated)
                         {
                             throw new System.ArgumentException();
                         }
 
-                        // Interactively, the verifier's errorString is written to SeedKeyDllPgm
+                        // Interactively, the verifier's correctedValue is written to SeedKeyDllPgm
                         // instead of the entered value.
-                        value2Set = errorString;
+                        value2Set = correctedValue;
                     }
 
                     ret = platform.SetDevicePropertyValue("SeedKeyDllPgm", value2Set);

@@ -506,8 +506,8 @@ namespace torneTec.PlatformObjects
                     // exception is rethrown with the original stack trace. Interactively the
                     // failure only clears serviceResult, so nothing is written.
                     ICcpPlatformBase ccpDevice = (ICcpPlatformBase)platform.Device;
-                    int rasterKey = 536969915;
-                    ccpDevice.VerifyPropertyValue(rasterKey, objValue, ref objAdjustedValue);
+                    int propertyId = 536969915;
+                    ccpDevice.VerifyPropertyValue(propertyId, objValue, ref objAdjustedValue);
                 }
                 catch (Exception e)
                 {

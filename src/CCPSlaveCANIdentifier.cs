@@ -258,20 +258,20 @@ namespace torneTec.PlatformObjects
                     }
 
                     /* set variable value */
-                    uint val2 = (uint)((int)val);
+                    uint canID = (uint)((int)val);
 
                     // Setting the ID can only turn Extended on, never off. For example, 0x800 sets
                     // it, but a later 0x100 leaves it set.
-                    if (IsExtendedID(val2))
+                    if (IsExtendedID(canID))
                     {
                         Extended = true;
 
                         // The stored identifier never carries bit 31. The extended state lives
                         // only in ExtSlaveID.
-                        val2 = ~bit31 & val2;
+                        canID = ~bit31 & canID;
                     }
 
-                    validationResult = platform.SetDevicePropertyValue("SlaveIdentifier", val2);
+                    validationResult = platform.SetDevicePropertyValue("SlaveIdentifier", canID);
                     platform.EvalBool(validationResult);
                 }
 

@@ -203,7 +203,7 @@ namespace torneTec.PlatformObjects
                 ICcpPlatformBase ccpPlatform;
                 object newValue = value;
                 object lastValidValue = null;
-                bool sucess = true;
+                bool success = true;
                 uint buffer;
                 // A bitwise cast plus masking of bit 31 leaves only the identifier bits for
                 // verification. For example, -2 becomes 0xFFFFFFFE, then 0x7FFFFFFE.
@@ -221,10 +221,10 @@ namespace torneTec.PlatformObjects
                     if (m_platform.IsAutomated)
                         throw e;
                     else
-                        sucess = false;
+                        success = false;
                 }
 
-                if (sucess)
+                if (success)
                 {
 
                     // A non-null lastValidValue means the driver proposed a replacement.

@@ -208,7 +208,7 @@ namespace torneTec.PlatformObjects
                 ICcpPlatformBase ccpPlatform;
                 object newValue = value;
                 object lastValidValue = null;
-                bool sucess = true;
+                bool success = true;
                 uint buffer;
                 // Reinterprets the signed value bit for bit and drops bit 31, so the driver
                 // verifies the bare identifier. For example, -1 becomes 0xFFFFFFFF, then
@@ -227,10 +227,10 @@ namespace torneTec.PlatformObjects
                     if (m_platform.IsAutomated)
                         throw e;
                     else
-                        sucess = false;
+                        success = false;
                 }
 
-                if (sucess)
+                if (success)
                 {
                     // A non-null lastValidValue means the driver substituted another value.
                     // Automation rejects the request, while an interactive edit takes the driver's
