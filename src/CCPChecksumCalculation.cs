@@ -191,9 +191,9 @@ namespace torneTec.PlatformObjects
         }
         #endregion
 
-        #region IXcpChecksumCalculation members
+        #region IPmCCPChecksumCalculation members
 
-        #region IXcpChecksumCalculation properties
+        #region IPmCCPChecksumCalculation properties
 
         /// <summary>
         /// Gets or sets the check sum algorithm - CCPChecksumCalculationType.
@@ -384,7 +384,7 @@ namespace torneTec.PlatformObjects
 
 		#endregion
 
-		#region IMcdCCPChecksumCalculation events
+		#region INotifyPropertyChanged Members
 		///<summary>PropertyChanged</summary>
 		public event PropertyChangedEventHandler PropertyChanged;
         #endregion

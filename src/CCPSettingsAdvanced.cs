@@ -190,7 +190,7 @@ namespace torneTec.PlatformObjects
                       }
                   }
 
-                  // Configuratiuon is allowed, call property.
+                  // Configuration is allowed, call property.
                   this.ServiceByteOrder = value;
               }
           }
@@ -241,7 +241,7 @@ namespace torneTec.PlatformObjects
                       }
                   }
 
-                  // Configuratiuon is allowed, call property.
+                  // Configuration is allowed, call property.
                   this.CyclicStatusDetection = value;
               }
           }
@@ -354,7 +354,7 @@ namespace torneTec.PlatformObjects
                       }
                   }
 
-                  // Configuratiuon is allowed, call property.
+                  // Configuration is allowed, call property.
                   this.OverloadIndication = value;
               }
           }
@@ -510,7 +510,7 @@ namespace torneTec.PlatformObjects
                       }
                   }
 
-                  // Configuratiuon is allowed, call property.
+                  // Configuration is allowed, call property.
                   this.SplitArrayIntoBaseTypes = value;
               }
           }
@@ -641,7 +641,7 @@ namespace torneTec.PlatformObjects
                       }
                   }
 
-                  // Configuratiuon is allowed, call property.
+                  // Configuration is allowed, call property.
                   this.ReadCCPSettingsFromECU = value;
               }
           }
@@ -731,7 +731,7 @@ namespace torneTec.PlatformObjects
                       }
                   }
 
-                  // Configuratiuon is allowed, call property.
+                  // Configuration is allowed, call property.
                   this.PreferCCPSettingsFromECU = value;
               }
           }
@@ -814,7 +814,7 @@ namespace torneTec.PlatformObjects
                       }
                   }
 
-                  // Configuratiuon is allowed, call property.
+                  // Configuration is allowed, call property.
                   this.ReadCCPSettingsFromA2L = value;
               }
           }
@@ -902,7 +902,7 @@ namespace torneTec.PlatformObjects
                       }
                   }
 
-                  // Configuratiuon is allowed, call property.
+                  // Configuration is allowed, call property.
                   this.PreferCCPSettingsFromA2L = value;
               }
           }

@@ -8,8 +8,8 @@ using Xunit;
 namespace CCPDeviceExtension.Tests
 {
     /// <summary>
-    /// The start (job 1), the grid texts (job 19), the CAN identifier cell (job 20) and its editor
-    /// (job 21), with the cells on the stand-in grid row as the host shows them.
+    /// The start, the grid texts, the CAN identifier cell and its editor, with the cells on the
+    /// stand-in grid row as the host shows them.
     /// </summary>
     public class HostGridTests
     {
