@@ -895,10 +895,10 @@ namespace torneTec.PlatformObjects
             // command and as the first argument, and the remaining arguments are zero. Values
             // written back into the array are not read afterwards.
             var args = new object[] { 44510, 0, 0, 0 };
-            int r = Device.ExecuteCommand(44510, ref args[0], ref args[1], ref args[2], ref args[3]);
+            int returnCode = Device.ExecuteCommand(44510, ref args[0], ref args[1], ref args[2], ref args[3]);
             // The return code of the device command goes to HandleStack, and
             // ActivateDataPageFreezing itself returns nothing.
-            HandleStack(r);
+            HandleStack(returnCode);
         }
 
         /// <summary>
