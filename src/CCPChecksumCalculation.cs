@@ -502,8 +502,8 @@ namespace torneTec.PlatformObjects
             }
             // The device checks the value first. If the check throws, automation callers get the
             // original exception with its stack trace. Interactive callers have nothing written. A
-            // non-null correctedValue means the device proposed another value: automation rejects it with
-            // ArgumentException, and the grid stores the proposed value instead.
+            // non-null correctedValue means the device proposed another value: automation rejects
+            // it with ArgumentException, and the grid stores the proposed value instead.
             set
             {
                 platform.CheckDeviceStateDisconnected();

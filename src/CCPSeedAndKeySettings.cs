@@ -132,9 +132,9 @@ namespace torneTec.PlatformObjects
                             throw new System.ArgumentException();
                         }
 
-                        // Interactively, a non-null correctedValue does not reject the edit. Whatever
-                        // the verifier returned in correctedValue becomes the value written to
-                        // SeedKeyDllCal.
+                        // Interactively, a non-null correctedValue does not reject the edit.
+                        // Whatever the verifier returned in correctedValue becomes the value
+                        // written to SeedKeyDllCal.
                         value2Set = correctedValue;
                     }
 
